@@ -92,7 +92,7 @@ public static partial class Scenes
         input.CrouchButton = KeyCode.LeftControl;
         Transform pointer = Make("ForwardPointer", Vector3.zero, player).transform;
         PlayerController controller = player.AddComponent<PlayerController>().With("moveSpeed", 40f).With("speedLimit", 5f)
-            .With("friction", 10f).With("jumpForce", 5f).With("rbod", body).With("playerInput", input).With("forwardPointer", pointer)
+            .With("friction", 5f).With("jumpForce", 5f).With("rbod", body).With("playerInput", input).With("forwardPointer", pointer)
             .With("capCol", capsule).With("ground", (LayerMask)(1 << Ground)).With("physMatSlide", new PhysicMaterial { name = "Slide" })
             .With("playerJumpAudio", Sound("player jump")).With("playerLandAudio", Sound("player land"));
         Health health = player.AddComponent<Health>().With("healthMax", 10f).With("invincibilityTime", 1f)
@@ -213,7 +213,7 @@ public static partial class Scenes
         return wave;
     }
 
-    // The extinguisher prefab and the spawner that delivers it onto a shelf at the left of the start zone.
+    // The extinguisher prefab and the spawner that delivers it onto a shelf above the way past the start zone.
     private static GameObject Extinguishers()
     {
         GameObject extinguisher = Host.Prefab("FireExtinguisher");
@@ -230,12 +230,12 @@ public static partial class Scenes
         used.AddListener(extinguisher.AddComponent<Destroy>().With("destroyAfterTime", false), "DestroyMe", 0f);
         extinguisher.AddComponent<Interactable>().With("interactionCooldown", 0.5f).With("OnInteracted", used);
 
-        GameObject shelf = Make("Shelf", new Vector3(-2, 0, -3.5f));
+        GameObject shelf = Make("Shelf", new Vector3(0, 1.9f, 0));
         BoxCollider shelfBox = shelf.AddComponent<BoxCollider>();
-        shelfBox.size = new Vector3(0.6f, 1.2f, 0.6f);
-        shelfBox.center = new Vector3(0, 0.6f, 0);
+        shelfBox.size = new Vector3(0.6f, 0.1f, 0.6f);
+        shelfBox.center = new Vector3(0, 0.05f, 0);
         shelf.AddComponent<FireExtinguisherSpawner>().With("objectToSpawn", extinguisher)
-            .With("spawnPos", Make("ExtinguisherSpot", new Vector3(0, 1.2f, 0), shelf).transform)
+            .With("spawnPos", Make("ExtinguisherSpot", new Vector3(0, 0.1f, 0), shelf).transform)
             .With("fireExtinguisherSpawnAudio", Sound("extinguisher delivered"))
             .With("indicator", Text(shelf, "ExtinguisherIndicator", "v").gameObject);
         return extinguisher;

@@ -37,6 +37,11 @@ public class FireExtinguisherSpawner : MonoBehaviour
         FrogSpawner.OnGameStarted += StartGame;
     }
 
+    private void OnDisable()
+    {
+        FrogSpawner.OnGameStarted -= StartGame;
+    }
+
     private void StartGame()
     {
         FrogSpawner.OnGameStarted -= StartGame;

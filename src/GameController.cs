@@ -50,7 +50,7 @@ public class GameController : MonoBehaviour
 
     public void KillAllFrogs()
     {
-        for (int i = 0; i < frogs.Count; i++)
+        for (int i = frogs.Count - 1; i >= 0; i--)
         {
             // Skips entries whose Frog object has been destroyed but is still in the list.
             if (frogs[i] == null) continue;

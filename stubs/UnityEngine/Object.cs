@@ -101,6 +101,7 @@ namespace UnityEngine
 
         private static T Clone<T>(T original, Transform parent, bool place, Vector3 position, Quaternion rotation) where T : Object
         {
+            if (!(parent is null) && !parent) throw new InvalidOperationException("The parent has been destroyed.");
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CloneObjects(source, map);
