@@ -12,11 +12,6 @@ namespace UnityEngine
         private readonly List<AnimationEvent> events = new List<AnimationEvent>();
         [NonSerialized] private List<(AnimationEvent e, float time)> playing = new List<(AnimationEvent, float)>();
 
-        public IReadOnlyDictionary<string, object> Parameters
-        {
-            get { return parameters; }
-        }
-
         // After a trigger: calls method time seconds later when the condition (if any) holds at the trigger.
         public void AddEvent(string trigger, float time, string method, Func<Animator, bool> condition = null)
         {
@@ -72,11 +67,6 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight)
         {
             layerWeights[layerIndex] = weight;
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return layerWeights.TryGetValue(layerIndex, out float w) ? w : 0f;
         }
 
         private void Update()
