@@ -225,10 +225,14 @@ namespace UnityEngine
         private static readonly HashSet<(Collider, Collider)> triggers = new HashSet<(Collider, Collider)>();
 
         // Triggers are left out of every query.
+        private static IEnumerable<T> Active<T>(int layerMask) where T : Component
+        {
+            return Host.SceneObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0).SelectMany(g => g.components.OfType<T>());
+        }
+
         private static List<Collider> Colliders(int layerMask)
         {
-            return Host.SceneObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
-                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.isTrigger).ToList();
+            return Active<Collider>(layerMask).Where(c => c.enabled && !c.isTrigger).ToList();
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = -1)
@@ -300,16 +304,15 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            List<Collider> all = Host.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
-            List<Rigidbody> bodies = Host.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Rigidbody>()).ToList();
+            List<Collider> all = Active<Collider>(-1).Where(c => c.enabled).ToList();
+            Dictionary<Collider, Rigidbody> bodyOf = all.ToDictionary(c => c, c => c.attachedRigidbody);
+            List<Rigidbody> bodies = Active<Rigidbody>(-1).ToList();
             foreach (Rigidbody body in bodies) body.Integrate(dt);
             foreach (Rigidbody body in bodies.Where(b => !b.isKinematic))
             {
-                foreach (Collider own in all.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+                foreach (Collider own in all.Where(c => !c.isTrigger && bodyOf[c] == body))
                 {
-                    foreach (Collider other in all.Where(c => !c.isTrigger && c.attachedRigidbody != body)) PushOut(body, own, other);
+                    foreach (Collider other in all.Where(c => !c.isTrigger && bodyOf[c] != body)) PushOut(body, own, other, bodyOf[other]);
                 }
             }
 
@@ -317,9 +320,9 @@ namespace UnityEngine
             HashSet<(Collider, Collider)> inTrigger = new HashSet<(Collider, Collider)>();
             foreach (Collider a in all)
             {
-                foreach (Collider b in all.Where(c => c.id > a.id && c.attachedRigidbody != a.attachedRigidbody))
+                foreach (Collider b in all.Where(c => c.id > a.id && bodyOf[c] != bodyOf[a]))
                 {
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+                    if (bodyOf[a] == null && bodyOf[b] == null) continue;
                     if (a.isTrigger || b.isTrigger)
                     {
                         if (!(a.isTrigger && b.isTrigger) && Overlap(a, b, 0f)) inTrigger.Add((a, b));
@@ -366,7 +369,7 @@ namespace UnityEngine
 
         // Moves the body out along the axis of least overlap (half the way against another moving body)
         // and takes away its speed into the other collider.
-        private static void PushOut(Rigidbody body, Collider own, Collider other)
+        private static void PushOut(Rigidbody body, Collider own, Collider other, Rigidbody otherBody)
         {
             Vector3 aMin = own.Min, aMax = own.Max, bMin = other.Min, bMax = other.Max;
             float depth = float.PositiveInfinity;
@@ -382,7 +385,6 @@ namespace UnityEngine
                     normal[axis] = up < down ? 1 : -1;
                 }
             }
-            Rigidbody otherBody = other.attachedRigidbody;
             bool shared = otherBody && !otherBody.isKinematic;
             body.transform.position += normal * depth * (shared ? 0.5f : 1f);
             if (Vector3.Dot(body.velocity, normal) < 0f) body.velocity -= normal * Vector3.Dot(body.velocity, normal);
