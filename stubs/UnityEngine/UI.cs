@@ -41,7 +41,13 @@ namespace UnityEngine.UI
 {
     public class Image : Behaviour
     {
-        public float fillAmount = 1f;
+        private float fill = 1f;
+
+        public float fillAmount
+        {
+            get { return fill; }
+            set { fill = Mathf.Clamp01(value); }
+        }
     }
 
     public class Slider : Behaviour
