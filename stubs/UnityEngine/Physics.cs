@@ -250,7 +250,7 @@ namespace UnityEngine
             foreach (Collider c in Colliders(layerMask))
             {
                 Vector3 min = c.Min, max = c.Max;
-                if (Inside(origin, min, max, 0f)) continue;
+                if (Inside(origin, min, max)) continue;
                 if (!Cast(origin, dir, min - grow, max + grow, out float t, out Vector3 normal) || t > maxDistance || t >= best) continue;
                 best = t;
                 hitInfo = new RaycastHit { collider = c, distance = t, normal = normal, point = origin + dir * t - normal * radius };
@@ -263,9 +263,9 @@ namespace UnityEngine
             return Colliders(layerMask).Where(c => (Vector3.Max(c.Min, Vector3.Min(position, c.Max)) - position).magnitude <= radius).ToArray();
         }
 
-        private static bool Inside(Vector3 p, Vector3 min, Vector3 max, float margin)
+        private static bool Inside(Vector3 p, Vector3 min, Vector3 max)
         {
-            return p.x > min.x - margin && p.x < max.x + margin && p.y > min.y - margin && p.y < max.y + margin && p.z > min.z - margin && p.z < max.z + margin;
+            return p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
         }
 
         private static bool Cast(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, out float near, out Vector3 normal)
@@ -273,7 +273,7 @@ namespace UnityEngine
             near = 0f;
             normal = Vector3.zero;
             float far = float.PositiveInfinity, closest = float.PositiveInfinity;
-            bool inside = Inside(origin, min, max, 0f);
+            bool inside = Inside(origin, min, max);
             for (int axis = 0; axis < 3; axis++)
             {
                 float o = origin[axis], d = dir[axis];

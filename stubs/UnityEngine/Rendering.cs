@@ -93,7 +93,6 @@ namespace UnityEngine
         {
             positions[index] = position;
         }
-
     }
 
     public class ParticleSystem : Component
