@@ -94,6 +94,7 @@ public static partial class Scenes
         PlayerController controller = player.AddComponent<PlayerController>().With("moveSpeed", 40f).With("speedLimit", 5f)
             .With("friction", 5f).With("jumpForce", 5f).With("rbod", body).With("playerInput", input).With("forwardPointer", pointer)
             .With("capCol", capsule).With("ground", (LayerMask)(1 << Ground)).With("physMatSlide", new PhysicMaterial { name = "Slide" })
+            .With("physMatNoSlide", new PhysicMaterial { name = "NoSlide" })
             .With("playerJumpAudio", Sound("player jump")).With("playerLandAudio", Sound("player land"));
         Health health = player.AddComponent<Health>().With("healthMax", 10f).With("invincibilityTime", 1f)
             .With("knockbackResistance", 0.5f).With("damageAudio", Sound("player hurt"));

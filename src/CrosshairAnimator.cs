@@ -6,7 +6,7 @@ public class CrosshairAnimator : MonoBehaviour {
     [SerializeField]
     private Gun gun;
 
-    private void Start() {
+    private void OnEnable() {
         // Without a gun assigned, the crosshair stays idle instead of throwing.
         if (!gun) return;
         gun.OnFired += OnShoot;

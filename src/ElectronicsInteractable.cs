@@ -4,9 +4,10 @@ public class ElectronicsInteractable : Interactable
 {
     public override Interactable Interact()
     {
-        // When it is not shooting-activated, it skips the base interaction and returns null.
+        // When it is not shooting-activated, it skips the base interaction and returns null, as it
+        // does when the base refuses.
         if(!activatedByShooting) return null;
-        base.Interact();
+        if(!base.Interact()) return null;
         return this;
     }
 

@@ -43,6 +43,6 @@ public abstract class Enemy : MonoBehaviour
             return;
         }
 
-        targetPosition = transform.forward;
+        targetPosition = transform.position + transform.forward;
     }
 }

@@ -23,9 +23,9 @@ public class FrogSpawnerMenu : MonoBehaviour
     {
         while(true)
         {
-            SpawnFrog();
             float time = Random.Range(timeFrogSpawnMin, timeFrogSpawnMax);
             yield return new WaitForSeconds(time);
+            SpawnFrog();
         }
     }
 

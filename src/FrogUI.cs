@@ -27,6 +27,11 @@ public class FrogUI : MonoBehaviour
         Frog.OnFrogDespawned -= AddKill;
     }
 
+    void OnDestroy()
+    {
+        GameController.UpdateFrogAmount -= UpdateFrogs;
+    }
+
     void UpdateFrogs(float currentFrogRatio)
     {
         if (fillImage) fillImage.fillAmount = currentFrogRatio;

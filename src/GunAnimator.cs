@@ -24,7 +24,7 @@ public class GunAnimator : MonoBehaviour
 	[SerializeField] float bulletLifetime = 1f;
 	[SerializeField] float bulletLifeTimer = 1f;
 
-	void Start()
+	void OnEnable()
 	{
 		// Two positions are used: the muzzle and the end point.
 		if (bulletLine && shootPosition)

@@ -4,8 +4,8 @@ public class InteractButton : ElectronicsInteractable
 {
     public override Interactable Interact()
     {
-        // Returns this even when the base call refused, so the result does not show a lockout.
-        base.Interact();
+        // Returns null when the base call refused, so the result shows a lockout.
+        if (!base.Interact()) return null;
         return this;
     }
 }

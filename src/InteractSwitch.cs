@@ -9,9 +9,9 @@ public class InteractSwitch : ElectronicsInteractable
 
 	public override Interactable Interact()
 	{
-		// The base is called here and again inside Switch. The state flips whatever the base
-		// returns.
-		base.Interact();
+		// The base is called here and again inside Switch. The state flips only when the base
+		// accepts the interaction.
+		if (!base.Interact()) return null;
 		Switch();
 		return this;
 	}

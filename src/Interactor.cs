@@ -22,10 +22,8 @@ public class Interactor : MonoBehaviour
 			{
 				if (Input.GetMouseButtonDown(playerInput.InteractMouseButton))
 				{
-					interactable.Interact();
-					// Raised on every click on an Interactable, whether Interact accepted it or
-					// returned null.
-					OnInteractSuccess?.Invoke(interactable);
+					// Raised only when Interact accepted the click, not when it returned null.
+					if (interactable.Interact()) OnInteractSuccess?.Invoke(interactable);
 				}
 			}
 		}

@@ -302,6 +302,7 @@ public class PlayerController : MonoBehaviour
         if (rbod.velocity.magnitude < 0.25f)
         {
             rbod.velocity = Vector3.zero;
+            capCol.material = physMatNoSlide;
         }
         else
         {

@@ -137,7 +137,7 @@ public class SmokeEffect : MonoBehaviour
 
             float t = (float)i / (float)particles.Count;
 
-            Gizmos.color = (Color.red * (i - t)) + (Color.blue * t);
+            Gizmos.color = (Color.red * (1 - t)) + (Color.blue * t);
             Gizmos.DrawSphere(particles[i].position, 0.01f);
         }
     }

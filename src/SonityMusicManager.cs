@@ -72,8 +72,10 @@ public class SonityMusicManager : MonoBehaviour
             DontDestroyOnLoad(this.gameObject);
         }
 
-        PlayMainMenu();
+        // A duplicate hands this to the kept instance, which does not restart a track it plays.
+        Instance.PlayMainMenu();
         Debug.Log("Played main menu, HEJ!! Jag heter Sam Placeholder o jag e son till Alex Example");
+        if (isGoingToDelete) return;
         // Static events keep these lambdas for the whole run. Any scene fade stops the music, and
         // the game start switches to in-game music.
         SceneHandler.OnFadeoutBegun += () => { StopAllMusic(); };

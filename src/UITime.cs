@@ -17,6 +17,12 @@ public class UITime : MonoBehaviour
         gt.StartTimer();
     }
 
+    private void OnEnable()
+    {
+        // Start subscribes the first time; this subscribes again once re-enabled.
+        if (gt) gt.OnTimerUpdate += TimerUpdate;
+    }
+
     private void OnDisable()
     {
         gt.OnTimerUpdate -= TimerUpdate;

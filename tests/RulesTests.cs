@@ -94,17 +94,24 @@ public class RulesTests
     }
 
     [Fact]
-    public void SwitchTurnsOnThenOffFiringItsEvents()
+    public void SwitchTurnsOnThenOffFiringItsEventsOnlyWhenTheUseIsAccepted()
     {
         GameObject o = new GameObject("o");
         GameTimer t = o.AddComponent<GameTimer>();
-        InteractSwitch s = o.AddComponent<InteractSwitch>();
+        InteractSwitch s = o.AddComponent<InteractSwitch>().With("interactionCooldown", 0.5f);
         s.OnTurnOn = new UnityEvent();
         s.OnTurnOff = new UnityEvent();
         s.OnTurnOn.AddListener(t, "StartTimer");
         s.OnTurnOff.AddListener(t, "StopTimer");
+        Host.Run(0.6f);
         s.Interact();
         Assert.True(s.turnedOn && t.Running);
+        Assert.Null(s.Interact());
+        Host.Run(0.6f);
+        s.Lock();
+        Assert.Null(s.Interact());
+        Assert.True(s.turnedOn && t.Running);
+        s.Unlock();
         s.Interact();
         Assert.False(s.turnedOn || t.Running);
     }

@@ -77,6 +77,7 @@ public class SceneTests
         Assert.Equal(new[] { handler }, All("SceneHandler"));
         Assert.Equal(new[] { music }, All("Music"));
         Assert.Equal("main menu music", SoundManager.Instance.Music.name);
+        Assert.Equal(SonityMusicManager.MusicPlaying.MainMenu, music.GetComponent<SonityMusicManager>().GetMusicPlaying());
     }
 
     [Fact]
@@ -190,7 +191,7 @@ public class SceneTests
         Do("look -90 0", "wait 0.7", "press Mouse1");
         Color used = ColorOf("TestButton");
         Assert.NotEqual(before, used);
-        Do("look -90 0", "wait 0.7", "press Mouse1");
+        Do("look -90 0", "wait 0.7", "press Mouse1", "press Mouse1");
         Assert.True(Get<InteractSwitch>("Switch").turnedOn);
         Do("look 90 0", "wait 0.7", "press Mouse1");
         Assert.Equal(used, ColorOf("TestButton"));
