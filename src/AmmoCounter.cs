@@ -40,7 +40,7 @@ public class AmmoCounter : MonoBehaviour
 
     private void Fire(bool h, Vector3 p)
     {
-        Removeindicator();
+        RemoveIndicator();
     }
 
     private void Reload()
@@ -77,7 +77,7 @@ public class AmmoCounter : MonoBehaviour
         indicators.Push(ind.GetComponent<AmmoIndicator>());
     }
 
-    private void Removeindicator()
+    private void RemoveIndicator()
     {
         if (indicators.Count >= 1)
         {
@@ -90,7 +90,7 @@ public class AmmoCounter : MonoBehaviour
         if (indicators.Count >= 1)
         {
             // Pops one indicator per call until the stack is empty.
-            Removeindicator();
+            RemoveIndicator();
             ClearIndicators();
         }
     }

@@ -47,7 +47,7 @@ public class FireExtinguisherSpawner : MonoBehaviour
         FrogSpawner.OnGameStarted -= StartGame;
         started = true;
         ResetRespawnTimer();
-        SpawnFireExtinguiser();
+        SpawnFireExtinguisher();
     }
 
     private void Update()
@@ -68,12 +68,12 @@ public class FireExtinguisherSpawner : MonoBehaviour
             if(timeSpentRespawning > timeUntilRespawn)
             {
                 ResetRespawnTimer();
-                SpawnFireExtinguiser();
+                SpawnFireExtinguisher();
             }
         }
     }
 
-    private void SpawnFireExtinguiser()
+    private void SpawnFireExtinguisher()
     {
         Instantiate(objectToSpawn, spawnPos);
         fireExtinguisherSpawnAudio.Play2D();

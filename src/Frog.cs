@@ -90,7 +90,7 @@ public class Frog : Enemy
     private SoundEvent frogHitSound;
 
     private float drag;
-    private float angluarDrag;
+    private float angularDrag;
 
     private bool landed;
     private bool dead;
@@ -110,7 +110,7 @@ public class Frog : Enemy
     public static event RegFrog OnFrogSpawned;
     public static event RegFrog OnFrogDespawned;
 
-    private Vector3 getJumpDirection()
+    private Vector3 GetJumpDirection()
     {
         float ratio = Random.Range(jumpAngleMin, jumpAngleMax);
         // Blends toward the target and upward without normalising. With a horizontal target
@@ -144,7 +144,7 @@ public class Frog : Enemy
         transform.localScale = new Vector3(size, size, size);
 
         // The inspector drag values are saved so landing can restore them after airDrag.
-        angluarDrag = body.angularDrag;
+        angularDrag = body.angularDrag;
         drag = body.drag;
 
         // A random initial cooldown keeps frogs from all jumping on the same frame.
@@ -259,7 +259,7 @@ public class Frog : Enemy
         // Blocks further jumps until Land sets a finite cooldown.
         jumpCooldownTimer = Mathf.Infinity;
         float force = Random.Range(jumpForceMin, jumpForceMax);
-        body.velocity = getJumpDirection() * force;
+        body.velocity = GetJumpDirection() * force;
 
         frogScreamAudio.Play(transform);
     }
@@ -280,7 +280,7 @@ public class Frog : Enemy
     {
         if (state)
         {
-            body.angularDrag = angluarDrag;
+            body.angularDrag = angularDrag;
             body.drag = drag;
         }
         else

@@ -9,7 +9,7 @@ public class MaterialSwitch : MonoBehaviour
 	[SerializeField] int materialIndex = 1;
 	[SerializeField] MeshRenderer meshRenderer = null;
 	[SerializeField] List<Texture> textures = new List<Texture>();
-	int currentindex = 0;
+	int currentIndex = 0;
 
 	void Start()
 	{
@@ -45,16 +45,16 @@ public class MaterialSwitch : MonoBehaviour
 		ScrollIndex();
 		// An out-of-range materialIndex is clamped to the nearest slot. Reading materials gives
 		// this renderer its own material copies.
-		meshRenderer.materials[Mathf.Clamp(materialIndex, 0, meshRenderer.materials.Length - 1)].mainTexture = textures[currentindex];
-		if (emit) meshRenderer.materials[Mathf.Clamp(materialIndex, 0, meshRenderer.materials.Length - 1)].SetTexture("_EmissionMap", textures[currentindex]);
+		meshRenderer.materials[Mathf.Clamp(materialIndex, 0, meshRenderer.materials.Length - 1)].mainTexture = textures[currentIndex];
+		if (emit) meshRenderer.materials[Mathf.Clamp(materialIndex, 0, meshRenderer.materials.Length - 1)].SetTexture("_EmissionMap", textures[currentIndex]);
 	}
 
 	void ScrollIndex()
 	{
-		int currentIndexCache = currentindex;
-		// With more than one texture this rerolls until the index changes. Because currentindex
+		int currentIndexCache = currentIndex;
+		// With more than one texture this rerolls until the index changes. Because currentIndex
 		// starts at 0, the first Switch never picks index 0.
-		currentindex = Random.Range(0, textures.Count);
-		if (currentindex == currentIndexCache && textures.Count > 1) ScrollIndex();
+		currentIndex = Random.Range(0, textures.Count);
+		if (currentIndex == currentIndexCache && textures.Count > 1) ScrollIndex();
 	}
 }

@@ -309,19 +309,19 @@ public class PlayerController : MonoBehaviour
             capCol.material = physMatSlide;
         }
         
-        Vector3 highestVelocity = new Vector3(rbod.velocity.x, 0, rbod.velocity.z);
+        Vector3 horizontalVelocity = new Vector3(rbod.velocity.x, 0, rbod.velocity.z);
 
         // Only horizontal speed is limited. For speed 7, limit 5 and moveSpeed 2, a force of 4 is
         // applied against the motion.
-        Vector3 speedPovermoveSpeed = (highestVelocity.magnitude - speedLimit) * moveSpeed * highestVelocity.normalized;
+        Vector3 overLimitForce = (horizontalVelocity.magnitude - speedLimit) * moveSpeed * horizontalVelocity.normalized;
 
-        if (highestVelocity.magnitude >= speedLimit)
+        if (horizontalVelocity.magnitude >= speedLimit)
         {
-            rbod.AddForce(-speedPovermoveSpeed);
+            rbod.AddForce(-overLimitForce);
         }
-        else if (-highestVelocity.magnitude <= -speedLimit)
+        else if (-horizontalVelocity.magnitude <= -speedLimit)
         {
-            rbod.AddForce(speedPovermoveSpeed);
+            rbod.AddForce(overLimitForce);
         }
     }
 }
