@@ -57,8 +57,7 @@ public class CameraAim : MonoBehaviour
     {
         Cursor.lockState = CursorLockMode.Locked;
         // Smoothing is on only when "AimSmooth" is 1, which is also the default.
-        int smoothingInt = PlayerPrefs.GetInt("AimSmooth", 1);
-        smoothing = smoothingInt == 1 ? true : false;
+        smoothing = PlayerPrefs.GetInt("AimSmooth", 1) == 1;
     }
 
     void Update()
@@ -77,12 +76,9 @@ public class CameraAim : MonoBehaviour
         // Pitch stops at straight up and straight down.
         mouseY = Mathf.Clamp(mouseY, -90, 90);
 
-        float xTarget = 0;
-        float yTarget = 0;
+        float xTarget = mouseX;
+        float yTarget = mouseY;
         float zTarget = 0;
-        xTarget = mouseX;
-        yTarget = mouseY;
-        zTarget = 0;
 
         if (smoothing)
         {
@@ -102,7 +98,7 @@ public class CameraAim : MonoBehaviour
         transform.localRotation = Quaternion.Euler(yTarget, xTarget, zTarget);
         // This pivot gets the unsmoothed yaw.
         rotateAroundThisAxis.localRotation = Quaternion.Euler(0, mouseX, 0);
-        turnThis.transform.localRotation = Quaternion.Euler(0, 0, turnRot);
+        turnThis.localRotation = Quaternion.Euler(0, 0, turnRot);
     }
 
     public void DisableCamera()

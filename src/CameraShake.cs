@@ -66,7 +66,7 @@ public class CameraShake : MonoBehaviour
 
     private void Update()
     {
-        shakeTimer = Mathf.Max(shakeTimer -= Time.deltaTime, 0f);
+        shakeTimer = Mathf.Max(shakeTimer - Time.deltaTime, 0f);
 
         if (shakeTimer <= 0f)
         {

@@ -37,7 +37,7 @@ public class FrogSpawnerMenu : MonoBehaviour
         initLerpPos = new Vector3(initLerpPos.x, initLerpPos.y, 0);
         // Depth is a random fraction of frogSpawnMaxZ's z. For example, a z of 10 and a roll of
         // 0.3 give an offset z of 7.
-        Vector3 spawnOffset = Vector3.Lerp(new Vector3(0, 0, frogSpawnMaxZ.transform.position.z), new Vector3(0, 0, 0), Random.Range(0f, 1f));
+        Vector3 spawnOffset = Vector3.Lerp(new Vector3(0, 0, frogSpawnMaxZ.position.z), Vector3.zero, Random.Range(0f, 1f));
         Vector3 spawnPos = initLerpPos + spawnOffset;
         Instantiate(menuFrog, spawnPos, Quaternion.identity);
     }

@@ -16,7 +16,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     float currentFrogRatio
     {
-        get {return ((float)frogs.Count / (float)maxFrogs);}
+        get {return (float)frogs.Count / maxFrogs;}
     }
     void Start()
     {

@@ -135,7 +135,7 @@ public class Gun : MonoBehaviour
 	void ReduceAmmo()
 	{
 		// Shoot is reached only with ammo above zero, so the clamp keeps the count at 0 or more.
-		currentAmmo = Mathf.Max(currentAmmo -= 1, 0);
+		currentAmmo = Mathf.Max(currentAmmo - 1, 0);
 		Ammo = currentAmmo;
 		isEmpty = currentAmmo == 0;
 	}
@@ -148,7 +148,7 @@ public class Gun : MonoBehaviour
 		RaycastHit hit;
 		// Adds a random offset of length up to spread to the unit forward vector. A spread of 0.1
 		// tilts the shot by at most about 5.7 degrees.
-		Vector3 direction = shootPoint.forward + (GameMath.RandomDirection(new Vector3(1, 1, 1)) * Random.Range(0f, spread));
+		Vector3 direction = shootPoint.forward + (GameMath.RandomDirection(Vector3.one) * Random.Range(0f, spread));
 		if (Physics.Raycast(shootPoint.position, direction, out hit, 100.0f))
 		{
 			// The hole is parented to the hit object so it moves with it. Its scale is divided by
@@ -156,7 +156,7 @@ public class Gun : MonoBehaviour
 			// gives about 0.29.
 			BulletImpact b = Instantiate(bulletHole.gameObject, hit.point, Quaternion.Euler(hit.normal)).GetComponent<BulletImpact>();
 			b.transform.SetParent(hit.transform);
-			b.transform.localScale = new Vector3(1, 1, 1) / hit.transform.localScale.magnitude;
+			b.transform.localScale = Vector3.one / hit.transform.localScale.magnitude;
 			// This replaces the rotation given at Instantiate.
 			b.transform.up = hit.normal;
 			b.Reflect(direction);

@@ -52,7 +52,7 @@ public class Health : MonoBehaviour
 	/// </summary>
 	public float HealthRatio
 	{
-		get { return healthCurrent / (float)healthMax; }
+		get { return healthCurrent / healthMax; }
 	}
 
 	void Awake()

@@ -290,7 +290,7 @@ public class PlayerController : MonoBehaviour
 
     private void MovePlayer()
     {
-        Vector3 wantedDir = ((forwardPointer.transform.forward * playerInput.PInput.z * moveSpeed) + (forwardPointer.transform.right * playerInput.PInput.x * moveSpeed));
+        Vector3 wantedDir = ((forwardPointer.forward * playerInput.PInput.z * moveSpeed) + (forwardPointer.right * playerInput.PInput.x * moveSpeed));
         Vector3 direction = Vector3.ProjectOnPlane(wantedDir, hit.normal);
 
         rbod.AddForce(direction);

@@ -55,7 +55,7 @@ public class PlayerInventory : MonoBehaviour
         rightHand.gameObject.SetActive(false);
         throwAudio.Play2D();
         // The spawned object must have a Rigidbody for the forces below.
-        Rigidbody r = Instantiate(fireExtinguisher.gameObject, forwardRef.position, Quaternion.identity).GetComponent<Rigidbody>();
+        Rigidbody r = Instantiate(fireExtinguisher, forwardRef.position, Quaternion.identity).GetComponent<Rigidbody>();
         r.AddForce(forwardRef.forward * throwForce, ForceMode.Impulse);
         // A random unit axis scaled by a random -1..1 factor, so the spin ranges from 0 to
         // torqueForce in either direction.

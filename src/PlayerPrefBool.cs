@@ -9,7 +9,7 @@ public class PlayerPrefBool : MonoBehaviour
     private void Start()
     {
         // A missing key counts as on, and any stored value other than 1 reads as off.
-        toggle.isOn = PlayerPrefs.GetInt(prefName, 1) == 1 ? true : false;
+        toggle.isOn = PlayerPrefs.GetInt(prefName, 1) == 1;
     }
 
     /// <summary>

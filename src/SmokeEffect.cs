@@ -55,8 +55,8 @@ public class SmokeEffect : MonoBehaviour
 
             // x and z trace a circle of radius magnitude whose phase shifts with index and level
             // time, giving a spiral of offsets.
-            float x = Mathf.Sin((((float)i / (float)resolution) - Time.timeSinceLevelLoad) * frequency * height * Mathf.PI) * magnitude;
-            float z = Mathf.Cos((((float)i / (float)resolution) - Time.timeSinceLevelLoad) * frequency * height * Mathf.PI) * magnitude;
+            float x = Mathf.Sin((((float)i / resolution) - Time.timeSinceLevelLoad) * frequency * height * Mathf.PI) * magnitude;
+            float z = Mathf.Cos((((float)i / resolution) - Time.timeSinceLevelLoad) * frequency * height * Mathf.PI) * magnitude;
             float y = Mathf.Min(i, height * resolution) / resolution;
 
             Vector3 pos = root.position + (Vector3.up * y);
@@ -92,9 +92,7 @@ public class SmokeEffect : MonoBehaviour
                 p.rise = p.rise % height;
                 p.position = root.position;
 
-                bool active = true;
-
-                active = Vector3.Distance(lastActive.position, p.position) >= particleMinDistance;
+                bool active = Vector3.Distance(lastActive.position, p.position) >= particleMinDistance;
 
                 if (active)
                 {
@@ -116,7 +114,7 @@ public class SmokeEffect : MonoBehaviour
         {
             // t runs from 0 at the base toward 1, so the base stays on root and the top sways
             // most.
-            float t = (float)i / (float)particles.Count;
+            float t = (float)i / particles.Count;
             particle p = particles[i];
 
             // positionCount set in Start equals particles.Count, both being height * resolution
@@ -135,7 +133,7 @@ public class SmokeEffect : MonoBehaviour
         {
             if (!particles[i].active) continue;
 
-            float t = (float)i / (float)particles.Count;
+            float t = (float)i / particles.Count;
 
             Gizmos.color = (Color.red * (1 - t)) + (Color.blue * t);
             Gizmos.DrawSphere(particles[i].position, 0.01f);

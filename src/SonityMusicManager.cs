@@ -68,8 +68,8 @@ public class SonityMusicManager : MonoBehaviour
         // DontDestroyOnLoad applies only to root objects, hence the unparenting first.
         if (useDontDestroyOnLoad && !isGoingToDelete)
         {
-            base.gameObject.transform.parent = null;
-            DontDestroyOnLoad(this.gameObject);
+            transform.parent = null;
+            DontDestroyOnLoad(gameObject);
         }
 
         // A duplicate hands this to the kept instance, which does not restart a track it plays.
@@ -95,7 +95,7 @@ public class SonityMusicManager : MonoBehaviour
             // Destroy runs only in play mode.
             if (Application.isPlaying)
             {
-                Destroy(base.gameObject);
+                Destroy(gameObject);
             }
         }
     }
