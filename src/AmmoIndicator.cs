@@ -19,8 +19,7 @@ public class AmmoIndicator : MonoBehaviour
 
         // The animator is cached only here, so Remove must come after Add.
         animator = GetComponent<Animator>();
-        // The integer Random.Range excludes its maximum, so the variant is 0 to animationCount -
-        // 1.
+        // The integer Random.Range excludes its maximum, so the variant is 0 to animationCount - 1.
         animator.SetInteger("Animation", Random.Range(0, animationCount));
     }
 

@@ -3,19 +3,19 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One shake: its remaining time and its amplitude. startTime holds the duration it began with.
+/// One shake: its remaining time, the duration it began with and its amplitude.
 /// </summary>
 public class ShakeData
 {
-    public float startTime;
+    public float duration;
 
     public void UpdateTime()
     {
-        // Latched on the first tick, so the progress 1 - time/startTime runs from 0 to 1. For
+        // Latched on the first tick, so the progress 1 - time/duration runs from 0 to 1. For
         // example, after 0.25 s of a 0.5 s shake it is 0.5.
-        if (startTime == 0)
+        if (duration == 0)
         {
-            startTime = time;
+            duration = time;
         }
         time -= Time.deltaTime;
     }
@@ -26,7 +26,7 @@ public class ShakeData
     public Vector3 GetOffset(AnimationCurve curve)
     {
         // The Max guards against dividing by zero before the first UpdateTime.
-        return GameMath.RandomDirection(new Vector3(1, 1, 0)) * amplitude * curve.Evaluate(1f - time / Mathf.Max(startTime, 0.001f));
+        return GameMath.RandomDirection(new Vector3(1, 1, 0)) * amplitude * curve.Evaluate(1f - time / Mathf.Max(duration, 0.001f));
     }
 }
 
